@@ -20,6 +20,12 @@ namespace Ixraro
         [DllImport("wininet.dll")]
         private extern static bool InternetGetConnectedState(out int Description, int ReservedValue);
 
+        /// <summary>
+        /// The service's address from the IXRARO_SERVICE_URL setting (e.g. http://127.0.0.1:8765); when
+        /// it is not given, the addresses in IBlox and msgBloxServername are used.
+        /// </summary>
+        public static string ServiceUrl = Environment.GetEnvironmentVariable("IXRARO_SERVICE_URL");
+
         public Uri OfflineUrl = null;
 
         private IBlox BloxInterface = null;
@@ -54,6 +60,8 @@ namespace Ixraro
             Username = username;
             Password = password; 
             BloxInterface = XmlRpcProxyGen.Create<IBlox>();
+            if (!String.IsNullOrEmpty(ServiceUrl))
+                BloxInterface.Url = ServiceUrl.TrimEnd('/') + "/xmlrpc";
             UserBlogs = new LinkedList<BlogInfo>();
 
             TempPath = LocalAppPath + "\\temp";
@@ -65,7 +73,7 @@ namespace Ixraro
                 Directory.CreateDirectory(OfflinePath);
             OfflineUrl = new Uri(OfflinePath);
 
-            BasePath = LocalAppPath + "\\IxraroBase.fdb";
+            BasePath = Path.Combine(LocalAppPath, "IxraroBase.fdb");
             Base = new IxraroBase(BasePath);
 
             if(!File.Exists(BasePath))

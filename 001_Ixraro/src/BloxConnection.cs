@@ -37,7 +37,7 @@ namespace Ixraro
                 {
                     try
                     {
-                        PingReply reply = BloxPing.Send(Ixraro.Properties.Resources.msgBloxServername);
+                        PingReply reply = BloxPing.Send(String.IsNullOrEmpty(Blox.ServiceUrl) ? Ixraro.Properties.Resources.msgBloxServername : new Uri(Blox.ServiceUrl).Host);
                         if (reply.Status == IPStatus.Success)
                         {
                             TimesToTry = 5;

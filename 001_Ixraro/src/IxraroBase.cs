@@ -16,11 +16,9 @@ using System.IO;
 using System.Security.Principal;
 using System.Security.Permissions;
 using System.Windows.Forms;
-using Blogger;
 using CookComputing.XmlRpc;
 using FirebirdSql.Data.FirebirdClient;
 using System.Resources;
-using BloxResources;
 using System.Collections.Generic;
 using System.Reflection;
 using FirebirdSql.Data.Isql;
@@ -64,7 +62,7 @@ namespace Ixraro
                 FbCommand comm = conn.CreateCommand();
                 comm.CommandText = "select count(*) from BlogItems where BlogId=@BlogId";
                 comm.Parameters.AddWithValue( "@BlogId", BlogId );
-                res = ( int ) comm.ExecuteScalar();
+                res = Convert.ToInt32( comm.ExecuteScalar() );
             }
             catch ( Exception e )
             {
@@ -332,7 +330,7 @@ namespace Ixraro
                 comm.Parameters.AddWithValue( "@Id", P.Id );
                 // A count of 0 means the Id is new and the insert text is built; any other count
                 // selects the update.
-                int res = ( int ) comm.ExecuteScalar();
+                int res = Convert.ToInt32( comm.ExecuteScalar() );
                 if ( res == 0 )
                 {
                     // The five flags and RSScount are written into the SQL text as quoted literals
@@ -483,7 +481,7 @@ namespace Ixraro
                 int res = 0;
                 // When create is true no lookup runs and res stays 0, which sends the post to the
                 // insert branch.
-                if ( !create ) res = ( int ) comm.ExecuteScalar();
+                if ( !create ) res = Convert.ToInt32( comm.ExecuteScalar() );
                 // Clearing drops the lookup's @BlogId and @Id so the insert or update can bind its
                 // own set without duplicates.
                 comm.Parameters.Clear();
@@ -591,14 +589,14 @@ namespace Ixraro
                 // The script is located next to the assembly's first module, not in the current
                 // working directory.
                 string executingPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
-                FbScript script = new FbScript( executingPath + "\\ixraro.sql" );
+                FbScript script = FbScript.LoadFromFile( executingPath + "\\ixraro.sql" );
                 // Parse splits the script into single statements in Results, which are queued in
                 // order and run as one batch by Execute.
                 script.Parse();
                 FbBatchExecution fbexec = new FbBatchExecution( conue );
-                foreach ( string t in script.Results )
-                   fbexec.SqlStatements.Add( t );
-                fbexec.Execute();
+                foreach ( FbStatement t in script.Results )
+                   fbexec.Statements.Add( t );
+                fbexec.Execute( true );
             }
             catch(Exception e)
             {

@@ -6,7 +6,6 @@
 using System.Text;
 using System.Xml;
 using System.Windows.Forms;
-using BloxResources;
 
 namespace Ixraro
 {

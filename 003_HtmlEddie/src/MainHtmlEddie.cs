@@ -36,7 +36,10 @@ namespace HtmlEddie
             //initialize the MSHTML control
 
             this.InnerBrowser.DocumentText = "<html><body></body></html>";
-            this.Doc = (IHTMLDocument2)this.InnerBrowser.Document.DomDocument;
+            if (this.InnerBrowser.Document == null)
+                this.Doc = new HTMLDocumentClass();
+            else
+                this.Doc = (IHTMLDocument2)this.InnerBrowser.Document.DomDocument;
             this.Doc.defaultCharset = "iso-8859-2";            
 
             foreach (System.Drawing.FontFamily family in System.Drawing.FontFamily.Families)
@@ -146,6 +149,12 @@ namespace HtmlEddie
                 else
                     head+="<body>";
 
+                if (this.InnerBrowser.Document == null)
+                {
+                    this.Doc.write(doc + head + value + bottom);
+                    this.Doc.close();
+                    return;
+                }
                 this.InnerBrowser.Capture = true;
                 this.InnerBrowser.DocumentText = doc + head + value + bottom;
 
