@@ -141,6 +141,8 @@ namespace CookComputing.XmlRpc
             request.Method = "POST";
             request.ContentType = "text/xml";
             request.ContentLength = body.Length;
+            // Its own connections: downloads from the same host must not hold up a call.
+            request.ConnectionGroupName = "XmlRpc";
             using (Stream stream = request.GetRequestStream())
             {
                 stream.Write(body, 0, body.Length);
