@@ -89,24 +89,22 @@ namespace Ixraro
                     if ( mmc.Groups.Count == 2 )
                     {
                         string imgtext = mmc.Groups[ 1 ].Value;
-                        // The img text is lowercased before src is searched, so the prefix test
-                        // below compares against a lowercased cache URL and the enclosure URL is
-                        // lowercase too.
-                        imgtext = imgtext.ToLower();
+                        // The src keeps its case, so the local file is found and the enclosure
+                        // URL names it as it is; the cache prefix is compared ignoring case.
                         Match m = regx.Match( imgtext );
                         if ( m.Groups.Count == 2 )
                         {
                             string Url = m.Groups[ 1 ].Value;
-                            if ( Url.StartsWith( LocalResourceCacheUrl.ToLower() ) )
+                            if ( Url.StartsWith( LocalResourceCacheUrl, StringComparison.OrdinalIgnoreCase ) )
                             {
                                 Uri U = new Uri( Url );
                                 // The enclosure length is the size in bytes of the local file
                                 // named by the URL's path.
-                                FileInfo finfo = new FileInfo( U.AbsolutePath );
+                                FileInfo finfo = new FileInfo( U.LocalPath );
                                 Rss.RssEnclosure encl = new Rss.RssEnclosure();
                                 encl.Type = "image/jpeg";
                                 encl.Length = ( int ) ( finfo.Length ) ;
-                                Url = Url.Replace( LocalResourceCacheUrl.ToLower(), Blog.Url );
+                                Url = Blog.Url + Url.Substring( LocalResourceCacheUrl.Length );
                                 encl.Url = new System.Uri( Url );
                                 rssitem.Enclosure = encl;
                             }
@@ -115,8 +113,8 @@ namespace Ixraro
                 }
                 // zmieniamy wszystkie linki "weblogowe" zeby nie byly z cache
                 text = text.Replace( LocalResourceCacheUrl, Blog.Url );
-                // This replacement is case sensitive on the original text, unlike the lowercased
-                // comparison used for the enclosure.
+                // This replacement is case sensitive on the original text, unlike the comparison
+                // used for the enclosure.
                 rssitem.Description = text;
                 rssitem.PubDate = Item.DateCreated;
                 rssitem.Title = Item.Title;

@@ -13,6 +13,7 @@ namespace Ixraro
         private System.Windows.Forms.Panel ButtonPanel;
         private System.Windows.Forms.Button OkButton;
         private System.Windows.Forms.Button CancelChoiceButton;
+        private UrlTreeNode ChosenNode = null;
 
         public BlogUrlSelector()
         {
@@ -35,6 +36,7 @@ namespace Ixraro
             this.UrlTree.HideSelection = false;
             this.UrlTree.Name = "UrlTree";
             this.UrlTree.TabIndex = 0;
+            this.UrlTree.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.UrlTree_AfterSelect);
             this.UrlTree.NodeMouseDoubleClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.UrlTree_NodeMouseDoubleClick);
             // 
             // ButtonPanel
@@ -94,10 +96,14 @@ namespace Ixraro
             new BlogTreeBuilder().BuildTree(UrlTree.Nodes, blog);
             UrlTree.SelectedNode = UrlTree.Nodes[0];
 
-            UrlTreeNode chosen = null;
-            if (ShowDialog() == DialogResult.OK)
-                chosen = UrlTree.SelectedNode as UrlTreeNode;
-            return chosen == null ? null : chosen.Url;
+            if (ShowDialog() != DialogResult.OK || ChosenNode == null)
+                return null;
+            return ChosenNode.Url;
+        }
+
+        private void UrlTree_AfterSelect(object sender, TreeViewEventArgs e)
+        {
+            ChosenNode = e.Node as UrlTreeNode;
         }
 
         private void UrlTree_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)

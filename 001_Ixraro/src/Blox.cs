@@ -64,7 +64,7 @@ namespace Ixraro
                 BloxInterface.Url = ServiceUrl.TrimEnd('/') + "/xmlrpc";
             UserBlogs = new LinkedList<BlogInfo>();
 
-            TempPath = LocalAppPath + "\\temp";
+            TempPath = Path.Combine(LocalAppPath, "temp");
             if (!Directory.Exists(TempPath))
                 Directory.CreateDirectory(TempPath);
 
@@ -604,7 +604,7 @@ namespace Ixraro
 
             string offlineBlogDir = OfflinePath + "\\" + currentBlog.Name;
 
-            if (!wasResized && tmpUri.LocalPath.StartsWith(offlineBlogDir.ToLower()))
+            if (!wasResized && tmpUri.LocalPath.ToLower().StartsWith(offlineBlogDir.ToLower()))
             {
                 string localUrl=tmpUri.LocalPath.Substring(offlineBlogDir.Length);
                 localUrl = localUrl.Replace('\\', '/');
@@ -624,7 +624,8 @@ namespace Ixraro
 
             string sExt = Path.GetExtension(PhotoFile).ToLower();
 
-            string NewName = TempPath + "\\" + Width + "x" + Height + "_" + Path.GetFileName(PhotoFile);
+            // Joined with the platform's separator: the image is saved by native code.
+            string NewName = Path.Combine(TempPath, Width + "x" + Height + "_" + Path.GetFileName(PhotoFile));
 
             if (sExt == ".jpg" || sExt == ".jpeg")
             {
@@ -860,7 +861,8 @@ namespace Ixraro
                                 Match SrcMach = SrcRe.Match(tagImg);
                                 if (SrcMach.Groups.Count == 2)
                                 {
-                                    string PhotoFile = SrcMach.Groups[1].Value;
+                                    // The lowercased tag finds the attributes; the file keeps its case.
+                                    string PhotoFile = ImgMach.Groups[1].Value.Substring(SrcMach.Groups[1].Index, SrcMach.Groups[1].Length);
                                     if (!PhotoFile.StartsWith("http://"))
                                     {
                                         int Width = -1;

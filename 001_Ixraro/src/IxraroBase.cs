@@ -47,6 +47,9 @@ namespace Ixraro
             // The embedded server type makes the provider open the database file inside this
             // process instead of connecting to a separate server.
             Sb.ServerType = FbServerType.Embedded;
+            // Without pooling each connection detaches when it is closed; pooled embedded
+            // attachments left to be detached at process exit hang the exit.
+            Sb.Pooling = false;
         }
         /// <summary>
         /// Returns the number of posts stored for BlogId, or -1 if opening or querying failed (the

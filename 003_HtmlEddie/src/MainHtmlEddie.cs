@@ -485,7 +485,7 @@ namespace HtmlEddie
 
                         if (Line.Length > 0 && Line[0] == '.')
                         {
-                            Regex r = new Regex("\\.([0-9a-zA-Z]*).*");
+                            Regex r = new Regex("\\.([0-9a-zA-Z]*).*Ixraro");
                             Match m = r.Match(Line);
                             if (m.Success)
                             {

@@ -1,3 +1,8 @@
+/*
+ * HtmlEddie's jobs, run on the tests' UI thread: the editor set up as BlogItemEditor sets it up,
+ * its editable regions, style list and save event, and its image and link dialogs driven as a user
+ * drives them.
+ */
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -70,97 +75,113 @@ namespace Ixraro.Tests
         [Fact]
         public void EditableRegionsGiveAndTakeHtmlAndText()
         {
-            MainHtmlEddie E = Editor("Tytuł", "<p>Ala</p>");
-            Assert.Equal("Tytuł", E.GetEditableRegionHTML("IxraroTitleEdit"));
-            E.DisableEditableRegion("IxraroTitleEdit");
-            string Outer = E.GetEditableRegionHTML("BlogSzerokaSzpalta");
-            Assert.Matches("id='IxraroTitleEdit' contenteditable=\"false\">.*id='IxraroTextEdit' contenteditable=\"true\">", Outer);
+            Ui.Run(() =>
+            {
+                MainHtmlEddie E = Editor("Tytuł", "<p>Ala</p>");
+                Assert.Equal("Tytuł", E.GetEditableRegionHTML("IxraroTitleEdit"));
+                E.DisableEditableRegion("IxraroTitleEdit");
+                string Outer = E.GetEditableRegionHTML("BlogSzerokaSzpalta");
+                Assert.Matches("id='IxraroTitleEdit' contenteditable=\"false\">.*id='IxraroTextEdit' contenteditable=\"true\">", Outer);
 
-            E.SetEditableRegionHTML("IxraroTextEdit", "<p class=\"x\">Ala &amp; <b>kot</b></p>");
-            Assert.Equal("<p class=\"x\">Ala &amp; <b>kot</b></p>", E.GetEditableRegionHTML("IxraroTextEdit"));
-            Assert.Equal("Ala & kot", E.GetEditableRegionText("IxraroTextEdit"));
-            RichTextBox Box = new RichTextBox();
-            E.GetPrettyEditableRegionHTML(Box, "IxraroTextEdit", 10);
-            Assert.Equal("<P class=\"x\">\nAla &amp; \n<B>\nkot\n</B>\n</P>\n", Box.Text);
+                E.SetEditableRegionHTML("IxraroTextEdit", "<p class=\"x\">Ala &amp; <b>kot</b></p>");
+                Assert.Equal("<p class=\"x\">Ala &amp; <b>kot</b></p>", E.GetEditableRegionHTML("IxraroTextEdit"));
+                Assert.Equal("Ala & kot", E.GetEditableRegionText("IxraroTextEdit"));
+                RichTextBox Box = new RichTextBox();
+                E.GetPrettyEditableRegionHTML(Box, "IxraroTextEdit", 10);
+                Assert.Equal("<P class=\"x\">\nAla &amp; \n<B>\nkot\n</B>\n</P>\n", Box.Text);
+            });
         }
 
         [Fact]
         public void StyleListHoldsTheStylesheetsIxraroClasses()
         {
-            MainHtmlEddie E = Editor("", "");
-            ToolStripComboBox List = Field<ToolStripComboBox>(E, "CSSClassList");
-            Assert.Equal(new[] { "Cytat", "Kod2" }, List.Items.Cast<string>().ToArray());
+            Ui.Run(() =>
+            {
+                MainHtmlEddie E = Editor("", "");
+                ToolStripComboBox List = Field<ToolStripComboBox>(E, "CSSClassList");
+                Assert.Equal(new[] { "Cytat", "Kod2" }, List.Items.Cast<string>().ToArray());
+            });
         }
 
         [Fact]
         public void SaveButtonRaisesSaveEventWithTheEditor()
         {
-            MainHtmlEddie E = Editor("T", "B");
-            object Source = null;
-            E.SaveClickedEvent += s => Source = s;
-            Field<ToolStripButton>(E, "SaveButton").PerformClick();
-            Assert.Same(E, Source);
+            Ui.Run(() =>
+            {
+                MainHtmlEddie E = Editor("T", "B");
+                object Source = null;
+                E.SaveClickedEvent += s => Source = s;
+                Field<ToolStripButton>(E, "SaveButton").PerformClick();
+                Assert.Same(E, Source);
+            });
         }
 
         [Fact]
         public void ImageDialogWritesChosenFileSizeAndAlt()
         {
-            Directory.CreateDirectory(Dir);
-            string Png = Path.Combine(Dir, "kot.png");
-            using (Bitmap B = new Bitmap(40, 30))
-                B.Save(Png, ImageFormat.Png);
-            IHTMLImgElement Img = (IHTMLImgElement)Page("<img id='pic' src='http://blog/stary.png' width='10' height='5' alt='stary'>").getElementById("pic");
-
-            ImageInsertForm Form = new ImageInsertForm { ImageTag = Img };
-            Later(() =>
+            Ui.Run(() =>
             {
+                Directory.CreateDirectory(Dir);
+                string Png = Path.Combine(Dir, "kot.png");
+                using (Bitmap B = new Bitmap(40, 30))
+                    B.Save(Png, ImageFormat.Png);
+                IHTMLImgElement Img = (IHTMLImgElement)Page("<img id='pic' src='http://blog/stary.png' width='10' height='5' alt='stary'>").getElementById("pic");
+
+                ImageInsertForm Form = new ImageInsertForm { ImageTag = Img };
                 Later(() =>
                 {
-                    Form Dial = Application.OpenForms.Cast<Form>().Last();
-                    All(Dial).OfType<ComboBox>().First(C => C.DropDownStyle == ComboBoxStyle.DropDown).Text = Png;
-                    All(Dial).OfType<Button>().First(B => B.Text.Contains("Open")).PerformClick();
+                    Later(() =>
+                    {
+                        // The open file dialog: its file name box and its Open button.
+                        Button Open = Application.OpenForms.Cast<Form>().SelectMany(All).OfType<Button>().Last(B => B.Text.Contains("Open"));
+                        All(Open.FindForm()).OfType<ComboBox>().First(C => C.DropDownStyle == ComboBoxStyle.DropDown).Text = Png;
+                        Open.PerformClick();
+                    });
+                    Field<Button>(Form, "BrowseButton").PerformClick();
+                    Field<TextBox>(Form, "AltTextBox").Text = "Kot";
+                    Field<Button>(Form, "OkButton").PerformClick();
                 });
-                Field<Button>(Form, "BrowseButton").PerformClick();
-                Field<TextBox>(Form, "AltTextBox").Text = "Kot";
-                Field<Button>(Form, "OkButton").PerformClick();
-            });
-            Assert.Equal(DialogResult.OK, Form.ShowDialog());
-            Assert.Null(Failure);
-            Assert.Equal(new[] { new Uri(Png).ToString(), "40", "30", "Kot" }, new[] { Img.src, Img.width.ToString(), Img.height.ToString(), Img.alt });
+                Assert.Equal(DialogResult.OK, Form.ShowDialog());
+                Assert.Null(Failure);
+                Assert.Equal(new[] { new Uri(Png).ToString(), "40", "30", "Kot" }, new[] { Img.src, Img.width.ToString(), Img.height.ToString(), Img.alt });
 
-            Form = new ImageInsertForm { ImageTag = Img };
-            Later(() =>
-            {
-                Field<TextBox>(Form, "AltTextBox").Text = "Pies";
-                Field<NumericUpDown>(Form, "WidthBox").Value = 99;
-                Field<Button>(Form, "CancelDialogButton").PerformClick();
+                Form = new ImageInsertForm { ImageTag = Img };
+                Later(() =>
+                {
+                    Field<TextBox>(Form, "AltTextBox").Text = "Pies";
+                    Field<NumericUpDown>(Form, "WidthBox").Value = 99;
+                    Field<Button>(Form, "CancelDialogButton").PerformClick();
+                });
+                Assert.Equal(DialogResult.Cancel, Form.ShowDialog());
+                Assert.Equal(new[] { new Uri(Png).ToString(), "40", "Kot" }, new[] { Img.src, Img.width.ToString(), Img.alt });
             });
-            Assert.Equal(DialogResult.Cancel, Form.ShowDialog());
-            Assert.Equal(new[] { new Uri(Png).ToString(), "40", "Kot" }, new[] { Img.src, Img.width.ToString(), Img.alt });
         }
 
         [Fact]
         public void LinkDialogWritesTheChosenUrl()
         {
-            IHTMLAnchorElement Link = (IHTMLAnchorElement)Page("<a id='lnk' href='http://blog/stary.html'>x</a>").getElementById("lnk");
-            LinkInsert Form = new LinkInsert { LinkTag = Link, ChooseHandler = (object s, out string Url) => Url = "http://blog/wpis.html" };
-            Later(() =>
+            Ui.Run(() =>
             {
-                Field<Button>(Form, "ChooseButton").PerformClick();
-                Field<Button>(Form, "OkButton").PerformClick();
-            });
-            Assert.Equal(DialogResult.OK, Form.ShowDialog());
-            Assert.Equal("http://blog/wpis.html", Link.href);
+                IHTMLAnchorElement Link = (IHTMLAnchorElement)Page("<a id='lnk' href='http://blog/stary.html'>x</a>").getElementById("lnk");
+                LinkInsert Form = new LinkInsert { LinkTag = Link, ChooseHandler = (object s, out string Url) => Url = "http://blog/wpis.html" };
+                Later(() =>
+                {
+                    Field<Button>(Form, "ChooseButton").PerformClick();
+                    Field<Button>(Form, "OkButton").PerformClick();
+                });
+                Assert.Equal(DialogResult.OK, Form.ShowDialog());
+                Assert.Equal("http://blog/wpis.html", Link.href);
 
-            Form = new LinkInsert { LinkTag = Link, ChooseHandler = (object s, out string Url) => Url = "http://blog/inny.html" };
-            Later(() =>
-            {
-                Field<Button>(Form, "ChooseButton").PerformClick();
-                Field<Button>(Form, "CancelDialogButton").PerformClick();
+                Form = new LinkInsert { LinkTag = Link, ChooseHandler = (object s, out string Url) => Url = "http://blog/inny.html" };
+                Later(() =>
+                {
+                    Field<Button>(Form, "ChooseButton").PerformClick();
+                    Field<Button>(Form, "CancelDialogButton").PerformClick();
+                });
+                Assert.Equal(DialogResult.Cancel, Form.ShowDialog());
+                Assert.Null(Failure);
+                Assert.Equal("http://blog/wpis.html", Link.href);
             });
-            Assert.Equal(DialogResult.Cancel, Form.ShowDialog());
-            Assert.Null(Failure);
-            Assert.Equal("http://blog/wpis.html", Link.href);
         }
     }
 }
