@@ -901,6 +901,8 @@ namespace Ixraro
                     {
                         Item.Id = NewPost(currentBlog, Item, Publish);
                         GetPost(currentBlog, ref Item);
+                        // A post read from the local database is in the list already: it moves first.
+                        currentBlog.BlogItems.Remove(Item);
                         currentBlog.BlogItems.AddFirst(Item);
 
                     }

@@ -304,6 +304,12 @@ namespace Ixraro.Tests
             Ui.Click(S.Form, "PublishAllButton");
             Assert.True(Ui.Shown(R.msgPleaseSelectBlog));
 
+            // A post left unpublished at the last start is sent too, and listed once.
+            Menu(S.Node("Pamiętnik Jana"), R.msgCreateNewPost);
+            SetRegions((BlogItemEditor)S.Panel, "Szkic sprzed tygodnia", null, "Podróże");
+            S.Close();
+            S.Start();
+            S.Login();
             SetRegions(Edit(PostNode("Pierwszy wpis")), "Pierwszy wpis (poprawiony)", null, null);
             SetRegions(Edit(PostNode("Jesień w Bieszczadach")), "Jesień w Bieszczadach (poprawiona)", null, null);
             S.Select(S.Node("Pamiętnik Jana"));
@@ -315,6 +321,8 @@ namespace Ixraro.Tests
             Assert.Contains("Jesień w Bieszczadach (poprawiona)", S.Get("/pamietnik/html/1310721,262146,13.html?1002"));
             Assert.DoesNotContain(StoredPosts("101"), p => p.Changed);
             Assert.NotNull(PostNode("Pierwszy wpis (poprawiony)"));
+            Assert.Equal(1, S.Count("Szkic sprzed tygodnia"));
+            Assert.Contains("Szkic sprzed tygodnia", S.Get("/pamietnik"));
         }
 
         [Fact]

@@ -208,6 +208,11 @@ namespace Ixraro.Tests
             return Ui.Run(() => All(Tree.Nodes).FirstOrDefault(n => n.FullPath.EndsWith(String.Join(Tree.PathSeparator, path))));
         }
 
+        public int Count(string text)
+        {
+            return Ui.Run(() => All(Tree.Nodes).Count(n => n.Text == text));
+        }
+
         static IEnumerable<TreeNode> All(TreeNodeCollection nodes)
         {
             foreach (TreeNode node in nodes)
