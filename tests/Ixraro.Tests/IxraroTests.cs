@@ -399,4 +399,20 @@ namespace Ixraro.Tests
             Assert.NotNull(PostNode("Pierwszy wpis"));
         }
     }
+
+    public class BlogFilesRules
+    {
+        [Fact]
+        public void TocByTime_GroupsPostsUnderYearAndPolishMonth()
+        {
+            BlogInfo blog = new BlogInfo { Url = "http://blog.example/b", Name = "b" };
+            blog.AddItem(new BlogItem { Id = "2", Title = "Druga & ostatnia", DateCreated = new DateTime(2026, 11, 2) });
+            blog.AddItem(new BlogItem { Id = "1", Title = "Pierwsza", DateCreated = new DateTime(2025, 1, 5) });
+            string toc = WebUtility.HtmlDecode(new BlogTocGenerator(blog, false).GenerateByTime());
+            string[] order = { "2026", "Listopad", "Druga & ostatnia", "2025", "Styczeń", "Pierwsza" };
+            Assert.Equal(order.OrderBy(t => toc.IndexOf(t)), order);
+            Assert.Contains("href=\"http://blog.example/b/html/1310721,262146,13.html?1\"", toc);
+            Assert.DoesNotContain("mktree", toc);
+        }
+    }
 }
