@@ -9,7 +9,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using HtmlEddie;
@@ -39,11 +38,6 @@ namespace Ixraro.Tests
             E.EnableEditableRegion("IxraroTitleEdit");
             E.EnableEditableRegion("IxraroTextEdit");
             return E;
-        }
-
-        static T Field<T>(object O, string Name)
-        {
-            return (T)O.GetType().GetField(Name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(O);
         }
 
         // Runs a user's step from the message loop of the dialog that is open by then.
@@ -98,7 +92,7 @@ namespace Ixraro.Tests
             Ui.Run(() =>
             {
                 MainHtmlEddie E = Editor("", "");
-                ToolStripComboBox List = Field<ToolStripComboBox>(E, "CSSClassList");
+                ToolStripComboBox List = Ui.Field<ToolStripComboBox>(E, "CSSClassList");
                 Assert.Equal(new[] { "Cytat", "Kod2" }, List.Items.Cast<string>().ToArray());
             });
         }
@@ -111,7 +105,7 @@ namespace Ixraro.Tests
                 MainHtmlEddie E = Editor("T", "B");
                 object Source = null;
                 E.SaveClickedEvent += s => Source = s;
-                Field<ToolStripButton>(E, "SaveButton").PerformClick();
+                Ui.Field<ToolStripButton>(E, "SaveButton").PerformClick();
                 Assert.Same(E, Source);
             });
         }
@@ -137,9 +131,9 @@ namespace Ixraro.Tests
                         All(Open.FindForm()).OfType<ComboBox>().First(C => C.DropDownStyle == ComboBoxStyle.DropDown).Text = Png;
                         Open.PerformClick();
                     });
-                    Field<Button>(Form, "BrowseButton").PerformClick();
-                    Field<TextBox>(Form, "AltTextBox").Text = "Kot";
-                    Field<Button>(Form, "OkButton").PerformClick();
+                    Ui.Field<Button>(Form, "BrowseButton").PerformClick();
+                    Ui.Field<TextBox>(Form, "AltTextBox").Text = "Kot";
+                    Ui.Field<Button>(Form, "OkButton").PerformClick();
                 });
                 Assert.Equal(DialogResult.OK, Form.ShowDialog());
                 Assert.Null(Failure);
@@ -148,9 +142,9 @@ namespace Ixraro.Tests
                 Form = new ImageInsertForm { ImageTag = Img };
                 Later(() =>
                 {
-                    Field<TextBox>(Form, "AltTextBox").Text = "Pies";
-                    Field<NumericUpDown>(Form, "WidthBox").Value = 99;
-                    Field<Button>(Form, "CancelDialogButton").PerformClick();
+                    Ui.Field<TextBox>(Form, "AltTextBox").Text = "Pies";
+                    Ui.Field<NumericUpDown>(Form, "WidthBox").Value = 99;
+                    Ui.Field<Button>(Form, "CancelDialogButton").PerformClick();
                 });
                 Assert.Equal(DialogResult.Cancel, Form.ShowDialog());
                 Assert.Equal(new[] { new Uri(Png).ToString(), "40", "Kot" }, new[] { Img.src, Img.width.ToString(), Img.alt });
@@ -166,8 +160,8 @@ namespace Ixraro.Tests
                 LinkInsert Form = new LinkInsert { LinkTag = Link, ChooseHandler = (object s, out string Url) => Url = "http://blog/wpis.html" };
                 Later(() =>
                 {
-                    Field<Button>(Form, "ChooseButton").PerformClick();
-                    Field<Button>(Form, "OkButton").PerformClick();
+                    Ui.Field<Button>(Form, "ChooseButton").PerformClick();
+                    Ui.Field<Button>(Form, "OkButton").PerformClick();
                 });
                 Assert.Equal(DialogResult.OK, Form.ShowDialog());
                 Assert.Equal("http://blog/wpis.html", Link.href);
@@ -175,8 +169,8 @@ namespace Ixraro.Tests
                 Form = new LinkInsert { LinkTag = Link, ChooseHandler = (object s, out string Url) => Url = "http://blog/inny.html" };
                 Later(() =>
                 {
-                    Field<Button>(Form, "ChooseButton").PerformClick();
-                    Field<Button>(Form, "CancelDialogButton").PerformClick();
+                    Ui.Field<Button>(Form, "ChooseButton").PerformClick();
+                    Ui.Field<Button>(Form, "CancelDialogButton").PerformClick();
                 });
                 Assert.Equal(DialogResult.Cancel, Form.ShowDialog());
                 Assert.Null(Failure);

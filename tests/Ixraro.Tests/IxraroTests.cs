@@ -35,11 +35,16 @@ namespace Ixraro.Tests
             return S.Form.BloxService.UserBlogs.First(b => b.Name == name);
         }
 
+        IxraroBase LocalBase
+        {
+            get { return new IxraroBase(Path.Combine(AppDir, "IxraroBase.fdb")); }
+        }
+
         BlogInfo StoredBlog(string id)
         {
             BlogInfo blog = new BlogInfo();
             blog.Id = id;
-            Assert.True(new IxraroBase(Path.Combine(AppDir, "IxraroBase.fdb")).ReadBlog(ref blog));
+            Assert.True(LocalBase.ReadBlog(ref blog));
             return blog;
         }
 
@@ -47,7 +52,7 @@ namespace Ixraro.Tests
         {
             BlogInfo blog = new BlogInfo();
             blog.Id = blogId;
-            new IxraroBase(Path.Combine(AppDir, "IxraroBase.fdb")).ReadItems(blog, 1000);
+            LocalBase.ReadItems(blog, 1000);
             return blog.BlogItems.ToList();
         }
 
