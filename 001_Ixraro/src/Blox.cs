@@ -116,7 +116,11 @@ namespace Ixraro
 
                         UserBlogs.AddLast(bi);
 
-                        Base.InsertUpdateBlog(bi);
+                        // A blog the local database already holds keeps its saved settings.
+                        BlogInfo stored = new BlogInfo();
+                        stored.Id = bi.Id;
+                        if (!Base.ReadBlog(ref stored))
+                            Base.InsertUpdateBlog(bi);
                     }
                 }
             }

@@ -351,6 +351,15 @@ namespace Ixraro.Tests
             Assert.Equal(2, stored.RSScount);
             Assert.Equal("Pamiętnik – kanał", stored.RSSBlogTitle);
 
+            // A later login that fetches the posts keeps the saved settings.
+            S.Login();
+            S.Select(S.Node("Pamiętnik Jana"));
+            panel = (BlogPropPanelControl)S.Panel;
+            Assert.True(Ui.Run(() => Ui.Field<CheckBox>(panel, "GenerateRSSCheck").Checked && Ui.Field<CheckBox>(panel, "GenerateTocCheck").Checked));
+            Assert.Equal("Pamiętnik – kanał", Ui.Run(() => Ui.Field<TextBox>(panel, "RSSTitleBox").Text));
+            Assert.Equal(2, StoredBlog("101").RSScount);
+            Assert.Equal("Pamiętnik – kanał", StoredBlog("101").RSSBlogTitle);
+
             Ui.Click(panel, "UpdateFilesButton");
             Assert.True(Ui.Shown(R.msgBlogFilesUpdated));
             XmlDocument rss = new XmlDocument();
@@ -372,6 +381,19 @@ namespace Ixraro.Tests
             Assert.Equal(url, Ui.Run(() => Ui.Field<LinkLabel>(editor, "PostLink").Text));
             Ui.Click(editor, "CopyLinkButton");
             Ui.WaitFor(() => Clipboard.GetText() == url);
+
+            // A click on the address hands it to xdg-open, which gives it to the command BROWSER names.
+            string opened = Path.Combine(S.DataDir, "opened.txt");
+            File.WriteAllText(Path.Combine(S.DataDir, "browser.sh"), "echo \"$1\" > '" + opened + "'\n");
+            Environment.SetEnvironmentVariable("BROWSER", "sh " + Path.Combine(S.DataDir, "browser.sh"));
+            Ui.Run(() =>
+            {
+                LinkLabel link = Ui.Field<LinkLabel>(editor, "PostLink");
+                typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+            });
+            Ui.WaitFor(() => File.Exists(opened) && File.ReadAllText(opened).Trim() == url);
+            Assert.True(Ui.Run(() => S.Form.Visible));
 
             // The link dialog's choose button lists the blog's posts; the chosen one gives its address.
             Ui.OnDialog = dialog =>
