@@ -108,6 +108,8 @@ namespace Ixraro
                         BlogInfo bi = new BlogInfo();
 
                         bi.Id = bib.blogid;
+                        // A blog the local database already holds keeps its saved settings.
+                        bool stored = Base.ReadBlog(ref bi);
                         bi.Name = bib.blogName;
                         bi.Url = bib.url;
                         bi.CSS = "";
@@ -116,10 +118,7 @@ namespace Ixraro
 
                         UserBlogs.AddLast(bi);
 
-                        // A blog the local database already holds keeps its saved settings.
-                        BlogInfo stored = new BlogInfo();
-                        stored.Id = bi.Id;
-                        if (!Base.ReadBlog(ref stored))
+                        if (!stored)
                             Base.InsertUpdateBlog(bi);
                     }
                 }

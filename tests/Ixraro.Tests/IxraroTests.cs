@@ -355,7 +355,8 @@ namespace Ixraro.Tests
             S.Login();
             S.Select(S.Node("Pamiętnik Jana"));
             panel = (BlogPropPanelControl)S.Panel;
-            Assert.True(Ui.Run(() => Ui.Field<CheckBox>(panel, "GenerateRSSCheck").Checked && Ui.Field<CheckBox>(panel, "GenerateTocCheck").Checked));
+            Assert.True(Ui.Run(() => Ui.Field<CheckBox>(panel, "GenerateRSSCheck").Checked && Ui.Field<CheckBox>(panel, "GenerateTocCheck").Checked
+                && Ui.Field<CheckBox>(panel, "LinkInstalledCheck").Checked));
             Assert.Equal("Pamiętnik – kanał", Ui.Run(() => Ui.Field<TextBox>(panel, "RSSTitleBox").Text));
             Assert.Equal(2, StoredBlog("101").RSScount);
             Assert.Equal("Pamiętnik – kanał", StoredBlog("101").RSSBlogTitle);
