@@ -456,11 +456,12 @@ namespace Ixraro
 			// The address is rebuilt from Blog and Item rather than taken from the label text.
 			if (Blog != null && Item != null) 
 			{
+				string address = Blox.GetPostUrl(Blog, Item);
 				// Mono on Unix hands no web address to the desktop's opener, so xdg-open is started.
 				if (Environment.OSVersion.Platform == PlatformID.Unix)
-					System.Diagnostics.Process.Start("xdg-open", Blox.GetPostUrl(Blog, Item));
+					System.Diagnostics.Process.Start("xdg-open", address);
 				else
-					System.Diagnostics.Process.Start(Blox.GetPostUrl(Blog, Item));
+					System.Diagnostics.Process.Start(address);
 			}
 		}
 

@@ -358,8 +358,9 @@ namespace Ixraro.Tests
             Assert.True(Ui.Run(() => Ui.Field<CheckBox>(panel, "GenerateRSSCheck").Checked && Ui.Field<CheckBox>(panel, "GenerateTocCheck").Checked
                 && Ui.Field<CheckBox>(panel, "LinkInstalledCheck").Checked));
             Assert.Equal("Pamiętnik – kanał", Ui.Run(() => Ui.Field<TextBox>(panel, "RSSTitleBox").Text));
-            Assert.Equal(2, StoredBlog("101").RSScount);
-            Assert.Equal("Pamiętnik – kanał", StoredBlog("101").RSSBlogTitle);
+            stored = StoredBlog("101");
+            Assert.Equal(2, stored.RSScount);
+            Assert.Equal("Pamiętnik – kanał", stored.RSSBlogTitle);
 
             Ui.Click(panel, "UpdateFilesButton");
             Assert.True(Ui.Shown(R.msgBlogFilesUpdated));
@@ -384,9 +385,9 @@ namespace Ixraro.Tests
             Ui.WaitFor(() => Clipboard.GetText() == url);
 
             // A click on the address hands it to xdg-open, which gives it to the command BROWSER names.
-            string opened = Path.Combine(S.DataDir, "opened.txt");
-            File.WriteAllText(Path.Combine(S.DataDir, "browser.sh"), "echo \"$1\" > '" + opened + "'\n");
-            Environment.SetEnvironmentVariable("BROWSER", "sh " + Path.Combine(S.DataDir, "browser.sh"));
+            string opened = Path.Combine(S.DataDir, "opened.txt"), browser = Path.Combine(S.DataDir, "browser.sh");
+            File.WriteAllText(browser, "echo \"$1\" > '" + opened + "'\n");
+            Environment.SetEnvironmentVariable("BROWSER", "sh " + browser);
             Ui.Run(() =>
             {
                 LinkLabel link = Ui.Field<LinkLabel>(editor, "PostLink");
