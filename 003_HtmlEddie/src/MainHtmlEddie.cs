@@ -33,6 +33,10 @@ namespace HtmlEddie
             : base()
         {
             this.InitializeComponent();
+            // Mono's finalizer disposes a ToolStripComboBox's ComboBox after the display is gone and ends the process
+            GC.SuppressFinalize(CSSClassList);
+            GC.SuppressFinalize(FontCombo);
+            GC.SuppressFinalize(FontSizeCombo);
             //initialize the MSHTML control
 
             this.InnerBrowser.DocumentText = "<html><body></body></html>";
