@@ -354,10 +354,11 @@ namespace Ixraro
 			else
 			{
 				// When either read returns null, a change is reported only if the two differ, and
-				// a null edit becomes an empty string.
+				// a null edit becomes an empty string, written back into the region as above.
 				bool SaveNeeded = false;
 				if (RegionHTML != EditorDBInterpretation) SaveNeeded = true;
 				if (RegionHTML == null) NewValue = ""; else NewValue = RegionHTML;
+				TextEditor.SetEditableRegionHTML(RegionId, NewValue);
 				return SaveNeeded;
 			}
 

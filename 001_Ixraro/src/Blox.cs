@@ -383,6 +383,9 @@ namespace Ixraro
                         retry = true;
                     else
                     {
+                        // Cancelled: this blog gets no posts, not those of the blog fetched before it
+                        MetaweblogPosts = new BloxMetaweblogPost[0];
+                        BloggerPosts = new BloxBloggerPost[0];
                         break;
                     }
                 }
@@ -483,12 +486,13 @@ namespace Ixraro
                             HttpWebRequest httpReq = (HttpWebRequest)WebRequest.Create(url);
                             httpReq.Timeout = 10000;
                             httpReq.UserAgent = "Ixraro";
-                            HttpWebResponse webRes = (HttpWebResponse)httpReq.GetResponse();
-                            Encoding ec = Encoding.GetEncoding(1250);
-                            StreamReader sr = new StreamReader(webRes.GetResponseStream(), ec);
-                            string CSS = sr.ReadToEnd();
-                            webRes.Close();
-                            sr.Close();
+                            string CSS;
+                            using (HttpWebResponse webRes = (HttpWebResponse)httpReq.GetResponse())
+                            {
+                                Encoding ec = Encoding.GetEncoding(1250);
+                                using (StreamReader sr = new StreamReader(webRes.GetResponseStream(), ec))
+                                    CSS = sr.ReadToEnd();
+                            }
 
                             Regex CSSFiles = new Regex("url\\((.*?)\\)", RegexOptions.IgnoreCase);
                             MatchCollection mc = CSSFiles.Matches(CSS);
@@ -611,6 +615,7 @@ namespace Ixraro
             {
                 string localUrl=tmpUri.LocalPath.Substring(offlineBlogDir.Length);
                 localUrl = localUrl.Replace('\\', '/');
+                imgFile.Dispose();
                 return currentBlog.Url+localUrl;
             }
 
@@ -624,6 +629,8 @@ namespace Ixraro
             gPhoto.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
             gPhoto.DrawImage(imgFile, new Rectangle(0, 0, Width, Height),
             0, 0, imgFile.Width, imgFile.Height, GraphicsUnit.Pixel);
+            gPhoto.Dispose();
+            imgFile.Dispose();
 
             string sExt = Path.GetExtension(PhotoFile).ToLower();
 
@@ -653,6 +660,7 @@ namespace Ixraro
             {
                 newPhoto.Save(NewName, ImageFormat.Png);
             }
+            newPhoto.Dispose();
 
             string result = NewImage(currentBlog, NewName);
             File.Delete(NewName);

@@ -74,6 +74,7 @@ namespace Ixraro
                 CheckThread.Abort();
                 CheckThread = null;
             }
+            BloxPing.Dispose();
         }
     }
 }

@@ -546,8 +546,7 @@ namespace Ixraro
                     else
                         if ( P.Id != "" )
                         {
-                            // This update matches on Id alone, although the lookup above also
-                            // required BlogId.
+                            // This update matches on BlogId and Id, as the lookup above does.
                             comm.CommandText = "update BlogItems set " +
                         "Category=@Category," +
                         "Author=@Author," +
@@ -556,12 +555,13 @@ namespace Ixraro
                         "ItemDate='" + varDate + "'," +
                         "Changed='" + ( P.Changed ? "1" : "0" ) + "'," +
                         "Newrecord='" + ( P.New ? "1" : "0" ) + "'" +
-                        " where Id=@Id" ;
+                        " where Id=@Id and BlogId=@BlogId" ;
                             comm.Parameters.AddWithValue( "@Category", P.Category );
                             comm.Parameters.AddWithValue( "@Author", P.Author );
                             comm.Parameters.AddWithValue( "@Description", P.Description );
                             comm.Parameters.AddWithValue( "@Title", P.Title );
                             comm.Parameters.AddWithValue( "@Id", P.Id );
+                            comm.Parameters.AddWithValue( "@BlogId", BlogId );
                             comm.ExecuteNonQuery();
                         }
                 }

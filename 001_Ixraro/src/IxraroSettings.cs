@@ -1,6 +1,8 @@
 using System;
 using System.Xml.Serialization;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace Ixraro
 {
@@ -25,11 +27,19 @@ namespace Ixraro
             set { username = value; }
         }
 
-        [XmlElement("SavedPassword")]
+        [XmlIgnore]
         public string SavedPassword
         {
             get { return password; }
             set { password = value; }
+        }
+
+        // The password is written encrypted for the current user, never as plain text.
+        [XmlElement("ProtectedPassword")]
+        public string ProtectedPassword
+        {
+            get { return String.IsNullOrEmpty(password) ? password : Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(password), null, DataProtectionScope.CurrentUser)); }
+            set { password = String.IsNullOrEmpty(value) ? value : Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(value), null, DataProtectionScope.CurrentUser)); }
         }
 
         [XmlElement("RememberPassword")]
@@ -90,10 +100,11 @@ namespace Ixraro
            
             try
             {
-                StreamReader sr = new StreamReader(filePath);
-                XmlSerializer serializer = new XmlSerializer(typeof(IxraroSettings));
-                In = (IxraroSettings)serializer.Deserialize(sr);
-                sr.Close();
+                using (StreamReader sr = new StreamReader(filePath))
+                {
+                    XmlSerializer serializer = new XmlSerializer(typeof(IxraroSettings));
+                    In = (IxraroSettings)serializer.Deserialize(sr);
+                }
             }
             catch(Exception)
             {
@@ -111,9 +122,8 @@ namespace Ixraro
                     Directory.CreateDirectory(path);
 
                 XmlSerializer serializer = new XmlSerializer(typeof(IxraroSettings));
-                StreamWriter sw = new StreamWriter(FilePath);
-                serializer.Serialize(sw, this);
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(FilePath))
+                    serializer.Serialize(sw, this);
             }
             catch (Exception ex)
             {

@@ -33,7 +33,7 @@ namespace Ixraro
                 NewClient.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(NewClient_DownloadFileCompleted);
                 NewClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(NewClient_DownloadProgressChanged);
 
-                NewClient.DownloadFileAsync(new Uri(Url), LocalPath);
+                NewClient.DownloadFileAsync(new Uri(Url), LocalPath, LocalPath);
 
                 PendingDownloads.AddLast(NewClient);
             }
@@ -56,11 +56,15 @@ namespace Ixraro
         {
             WebClient WC = (WebClient)sender;
             PendingDownloads.Remove(WC);
+            WC.Dispose();
+            // a failed download leaves no file that would later pass for a fetched one
+            if (e.Error != null) System.IO.File.Delete((string)e.UserState);
 
-            // if any file left to be downloaded then do so
+            // if any file left to be downloaded then do so; a waiting file that already exists
+            // starts nothing, so the next one is taken
             if (PendingDownloads.Count < 5)
             {
-                if (WaitingDownloads.Count > 0)
+                while (WaitingDownloads.Count > 0 && PendingDownloads.Count < 5)
                 {
                     WebFileDefinition File = (WebFileDefinition)WaitingDownloads.Dequeue();
                     DownloadFile(File.Url, File.LocalPath, File.ForceRefresh);

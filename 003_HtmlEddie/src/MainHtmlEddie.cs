@@ -171,6 +171,8 @@ namespace HtmlEddie
                     }
                 }
                 catch (Exception) { }
+                // The browser loads the text into a new document object
+                this.Doc = (IHTMLDocument2)this.InnerBrowser.Document.DomDocument;
                 this.InnerBrowser.Capture = false;
             }
         }
@@ -431,7 +433,7 @@ namespace HtmlEddie
                             BrowserHtml + 
                             PostTag;
 
-                        Clipboard.SetText(NewHtml, TextDataFormat.Html);
+                        Clipboard.SetText(ClipboardHtml(NewHtml), TextDataFormat.Html);
                         this.Doc.execCommand("Paste", false, null);
                     }
                     else
@@ -449,11 +451,23 @@ namespace HtmlEddie
         {
             IDataObject OldClipData = Clipboard.GetDataObject();
 
-            Clipboard.SetText(HTMLText, TextDataFormat.Html);
+            Clipboard.SetText(ClipboardHtml(HTMLText), TextDataFormat.Html);
             this.Doc.execCommand("Paste", false, null);
 
             if (OldClipData != null)
                 Clipboard.SetDataObject(OldClipData);
+        }
+
+        // The clipboard's HTML format: a header with the byte offsets of the page and of the
+        // fragment, which MSHTML's paste reads
+        private static string ClipboardHtml(string Fragment)
+        {
+            string Header = "Version:0.9\r\nStartHTML:{0:D10}\r\nEndHTML:{1:D10}\r\nStartFragment:{2:D10}\r\nEndFragment:{3:D10}\r\n";
+            string Pre = "<html><body><!--StartFragment-->", Post = "<!--EndFragment--></body></html>";
+            int StartHtml = String.Format(Header, 0, 0, 0, 0).Length;
+            int StartFragment = StartHtml + Encoding.UTF8.GetByteCount(Pre);
+            int EndFragment = StartFragment + Encoding.UTF8.GetByteCount(Fragment);
+            return String.Format(Header, StartHtml, EndFragment + Post.Length, StartFragment, EndFragment) + Pre + Fragment + Post;
         }
 
         //Parse the CSS file, listing all style class named Ixraro*
@@ -476,9 +490,9 @@ namespace HtmlEddie
                     Application.DoEvents();
                     CSSClassList.Items.Clear();
 
-                    FileWebRequest http = (FileWebRequest)WebRequest.Create(CSSUrl);
+                    WebRequest http = WebRequest.Create(CSSUrl);
                     http.Timeout = 10000;
-                    FileWebResponse http_resp = (FileWebResponse)http.GetResponse();
+                    WebResponse http_resp = http.GetResponse();
 
                     StreamReader read = new StreamReader(http_resp.GetResponseStream());
 
@@ -603,7 +617,7 @@ namespace HtmlEddie
         private void PasteMovieButton_Click(object sender, EventArgs e)
         {
             string EmbedCode = System.Windows.Forms.Clipboard.GetText();
-            System.Windows.Forms.Clipboard.SetText(EmbedCode, TextDataFormat.Html);
+            System.Windows.Forms.Clipboard.SetText(ClipboardHtml(EmbedCode), TextDataFormat.Html);
             Doc.execCommand("Paste", false, null);
         }
 
@@ -624,7 +638,7 @@ namespace HtmlEddie
                     {
                         IHTMLAnchorElement LinkElement2 =
                             (IHTMLAnchorElement)(Element);
-                        if (LinkElement2.href == "$$$BLOXIETEMP$$$")
+                        if (LinkElement2.href.EndsWith("$$$BLOXIETEMP$$$"))
                         {
                             LinkElement2.href = "";
                             LinkElement = LinkElement2;
@@ -644,7 +658,7 @@ namespace HtmlEddie
                                 {
                                     IHTMLAnchorElement RealLinkElement =
                                         (IHTMLAnchorElement)(Elem);
-                                    if (RealLinkElement.href == "$$$BLOXIETEMP$$$")
+                                    if (RealLinkElement.href.EndsWith("$$$BLOXIETEMP$$$"))
                                     {
                                         RealLinkElement.href = "";
                                         LinkElement = RealLinkElement;
@@ -833,7 +847,8 @@ namespace HtmlEddie
             if (Style != "")
             {
                 IHTMLSelectionObject Selection = Doc.selection;
-                if (Selection.type != "none")
+                // MSHTML names the type "None", "Text" or "Control"; only a text range takes a span
+                if (Selection.type.ToLower() == "text")
                 {
                     IHTMLTxtRange Range = (IHTMLTxtRange)Selection.createRange();
                     IHTMLElement Elem = Range.parentElement();
@@ -870,7 +885,7 @@ namespace HtmlEddie
                 {
                     if (Attr.specified == true)
                     {
-                        Result += " " + Attr.nodeName + "=\"" + Attr.nodeValue + "\"";
+                        Result += " " + Attr.nodeName + "=\"" + Convert.ToString(Attr.nodeValue).Replace("\"", "&quot;") + "\"";
                     }
                 }
             }

@@ -11,6 +11,7 @@ using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
+using Microsoft.Win32;
 using Xunit;
 using R = Ixraro.Properties.Resources;
 
@@ -111,6 +112,17 @@ namespace Ixraro.Tests
             S.Close();
             S.Start();
             Assert.Equal(new Rectangle(30, 40, 800, 550), Ui.Run(() => S.Form.Bounds));
+
+            // A dialog hidden by its close keeps its place when it is shown and closed again.
+            Form dialog = Ui.Run(() => new Form());
+            Ui.Run(() => FormManager.FormLocationHandler.HandleFormForApp("IxraroTests", "Dialog", dialog));
+            foreach (int x in new[] { 50, 60 })
+            {
+                Ui.OnDialog = f => { f.Location = new Point(x, 70); f.DialogResult = DialogResult.OK; };
+                Ui.Run(() => dialog.ShowDialog());
+            }
+            Ui.Run(() => dialog.Dispose());
+            Assert.Equal(60, Registry.CurrentUser.OpenSubKey(@"Software\IxraroTests\Forms\Dialog").GetValue("x"));
         }
 
         [Fact]
@@ -143,6 +155,27 @@ namespace Ixraro.Tests
             Assert.True(File.Exists(offline + "/Pamiętnik Jana/resource/foto.png"));
             Assert.True(StoredBlog("101").LinkInstalled);
             Assert.Equal(3, StoredPosts("101").Count);
+
+            // Files that wait behind a full queue are all fetched, also after ones fetched twice.
+            WebFileDownloader downloader = Ui.Run(() => new WebFileDownloader());
+            string dir = Path.Combine(S.DataDir, "pobrane");
+            Ui.Run(() =>
+            {
+                foreach (int i in Enumerable.Range(0, 12).Concat(Enumerable.Range(6, 7)))
+                    downloader.DownloadFile(S.Url + "/pamietnik/resource/foto.png", Path.Combine(dir, i + ".png"), false);
+            });
+            Ui.WaitFor(() => downloader.IsReady());
+            Assert.True(File.Exists(Path.Combine(dir, "12.png")));
+
+            // A blog whose posts can't be fetched, and the retry cancelled, gets none of another blog's posts.
+            S.StopService();
+            string data = Path.Combine(S.DataDir, "sample.json");
+            File.WriteAllText(data, File.ReadAllText(Path.Combine(IxraroSession.Root, "stubs/bloxservice/sample.json"))
+                .Replace("Zakwas nastawiamy", "Zakwas\\u000bnastawiamy"));
+            S.StartService(data);
+            S.Login();
+            Assert.True(Ui.Shown(R.msgErrorDownloadingBlog));
+            Assert.Equal(new[] { "1004", "1005" }, StoredPosts("102").Select(p => p.Id).OrderBy(i => i));
         }
 
         [Fact]
@@ -182,6 +215,7 @@ namespace Ixraro.Tests
                 Assert.Contains("jan", Ui.Field<ComboBox>(S.Form, "UserCombo").Items.Cast<object>().Select(u => u.ToString()));
                 Ui.Field<CheckBox>(S.Form, "RememberCheck").Checked = false;
             });
+            Assert.DoesNotContain("tajne", File.ReadAllText(Path.Combine(AppDir, "IxraroSettings.xml")));
             S.Close();
             S.Start();
             Assert.Equal("", Ui.Run(() => Ui.Field<TextBox>(S.Form, "PasswordBox").Text));

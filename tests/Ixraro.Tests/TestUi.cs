@@ -144,13 +144,13 @@ namespace Ixraro.Tests
             return dir;
         }
 
-        public void StartService()
+        public void StartService(string data = "stubs/bloxservice/sample.json")
         {
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
-            ProcessStartInfo info = new ProcessStartInfo("python3", "stubs/bloxservice/bloxservice.py " + port + " stubs/bloxservice/sample.json");
+            ProcessStartInfo info = new ProcessStartInfo("python3", "stubs/bloxservice/bloxservice.py " + port + " \"" + data + "\"");
             info.WorkingDirectory = Root;
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;

@@ -2,9 +2,9 @@
  * Keeps each managed form's position and size under the current user's registry key
  * Software\<appName>\Forms, with one subkey per form name. HandleForm records the form and its
  * name, applies any saved bounds after fitting them into the primary screen's working area, and
- * subscribes to Closing. When the form closes, form_Closing writes the current bounds back and
- * drops the form from the table. Saved values only come into play on the next HandleForm call for
- * the same name.
+ * subscribes to Closing. Each time the form closes, form_Closing writes the current bounds back;
+ * the form leaves the table when it is disposed. Saved values only come into play on the next
+ * HandleForm call for the same name.
  */
 using System;
 using System.Collections;
@@ -125,9 +125,11 @@ namespace FormManager
 				//If we have got this far something has gone wrong probably due to the registry values missing!
 				Console.WriteLine("Exception Occurred: " + e.Message);
 			}
+			if (newKey != null) newKey.Close();
 
 			// add an event handler for the close event
 			form.Closing += new CancelEventHandler(form_Closing);
+			form.Disposed += new EventHandler(form_Disposed);
 		}
 
 		/// <summary>
@@ -154,11 +156,15 @@ namespace FormManager
 				newKey.SetValue("y", form.Location.Y);
 				newKey.SetValue("width", form.Width);
 				newKey.SetValue("height", form.Height);
+				newKey.Close();
 			}
+		}
 
-			// Removing the entry stops the table from holding the closed form.
-			forms.Remove(form);
-
+		private void form_Disposed(object sender, EventArgs e)
+		{
+			// Removing the entry stops the table from holding the disposed form; a hidden dialog or
+			// a cancelled close keeps it, so the next close finds its name again.
+			forms.Remove(sender);
 		}
 	}
 }
