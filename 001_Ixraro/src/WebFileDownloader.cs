@@ -62,13 +62,10 @@ namespace Ixraro
 
             // if any file left to be downloaded then do so; a waiting file that already exists
             // starts nothing, so the next one is taken
-            if (PendingDownloads.Count < 5)
+            while (PendingDownloads.Count < 5 && WaitingDownloads.Count > 0)
             {
-                while (WaitingDownloads.Count > 0 && PendingDownloads.Count < 5)
-                {
-                    WebFileDefinition File = (WebFileDefinition)WaitingDownloads.Dequeue();
-                    DownloadFile(File.Url, File.LocalPath, File.ForceRefresh);
-                }
+                WebFileDefinition File = (WebFileDefinition)WaitingDownloads.Dequeue();
+                DownloadFile(File.Url, File.LocalPath, File.ForceRefresh);
             }
         }
 
