@@ -129,7 +129,7 @@ namespace HtmlEddie
             {
                 this.InnerBrowser.Refresh(WebBrowserRefreshOption.Completely);
 
-                string doc="<!DOCTYPE html PUBLIC \"-//W3C//DTD XHTML 1.0 Strict//EN\" \"http://www.w3.org/TR/xhtml1/DTD/xhtml1-strict.dtd\">\n";
+                string doctype="<!DOCTYPE html PUBLIC \"-//W3C//DTD XHTML 1.0 Strict//EN\" \"http://www.w3.org/TR/xhtml1/DTD/xhtml1-strict.dtd\">\n";
                 string head="<html>";
                 string bottom="</body></html>";
 
@@ -155,12 +155,12 @@ namespace HtmlEddie
 
                 if (this.InnerBrowser.Document == null)
                 {
-                    this.Doc.write(doc + head + value + bottom);
+                    this.Doc.write(doctype + head + value + bottom);
                     this.Doc.close();
                     return;
                 }
                 this.InnerBrowser.Capture = true;
-                this.InnerBrowser.DocumentText = doc + head + value + bottom;
+                this.InnerBrowser.DocumentText = doctype + head + value + bottom;
 
                 try
                 {
@@ -294,8 +294,8 @@ namespace HtmlEddie
                 {
                     IHTMLElement NewElem = Doc.createElement("P");
                     NewElem.innerHTML = Elem.innerHTML;
-                    IHTMLDOMNode NewNode = (IHTMLDOMNode)Elem.parentElement;
-                    NewNode.replaceChild((IHTMLDOMNode)NewElem, (IHTMLDOMNode)Elem);
+                    IHTMLDOMNode ParentNode = (IHTMLDOMNode)Elem.parentElement;
+                    ParentNode.replaceChild((IHTMLDOMNode)NewElem, (IHTMLDOMNode)Elem);
                     return true;
                 }
                 Elem = Elem.parentElement;
@@ -412,11 +412,11 @@ namespace HtmlEddie
 
             if (Clipboard.ContainsText(TextDataFormat.Html))
             {
-                Encoding ascii = Encoding.Default;
-                Encoding unicode = Encoding.UTF8;
+                Encoding ansi = Encoding.Default;
+                Encoding utf8 = Encoding.UTF8;
 
-                byte[] original = ascii.GetBytes(Clipboard.GetText(TextDataFormat.Html));
-                string OldString = unicode.GetString(original);
+                byte[] original = ansi.GetBytes(Clipboard.GetText(TextDataFormat.Html));
+                string OldString = utf8.GetString(original);
 
                 if (OldString != "")
                 {

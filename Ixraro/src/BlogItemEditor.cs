@@ -41,7 +41,7 @@ namespace Ixraro
 		/// </summary>
 		private BlogInfo Blog = null;
 		private BlogItem Item = null;
-		private IxraroMainForm Parent = null;
+		private IxraroMainForm MainForm = null;
 		private BlogItemTreeNode ItemTreeNode = null;
 
 		public BlogItemEditor()
@@ -241,7 +241,7 @@ namespace Ixraro
 
 			Blog = CurrentBlog;
 			Item = CurrentItem;
-			Parent = parent;
+			MainForm = parent;
 			ItemTreeNode = treeNode;
 			
 			CategoryList.Items.Clear();
@@ -253,13 +253,13 @@ namespace Ixraro
 			// The ids IxraroTitleEdit and IxraroTextEdit are the region ids that SaveItem and
 			// TabChanged read back, so they must stay in step.
 			string DocumentStart = "<div id='BlogGlownyBox'><div id='BlogBodyBox'><div id='BlogSzerokaSzpalta'><div class='BlogWpisBox' style='margin-top:20px'><div class='BlogWpisItemTytul' id='IxraroTitleEdit'>";
-			string Date = "</div><div class='BlogWpisTresc' id='IxraroTextEdit'>";
+			string DocumentMiddle = "</div><div class='BlogWpisTresc' id='IxraroTextEdit'>";
 			string DocumentEnd = "</div></div></div></div></div>";
 
-			System.Uri CSSPath = new Uri(Parent.BloxService.OfflinePath + Blog.CSS);
+			System.Uri CSSPath = new Uri(MainForm.BloxService.OfflinePath + Blog.CSS);
 			TextEditor.CSSUrl = CSSPath.ToString();
 
-			System.Uri BaseBlogPath = new Uri(Parent.BloxService.OfflinePath + "/" + CurrentBlog.Name + "/resource/");			
+			System.Uri BaseBlogPath = new Uri(MainForm.BloxService.OfflinePath + "/" + CurrentBlog.Name + "/resource/");			
 			TextEditor.BasePath = BaseBlogPath.ToString();
 
 			TextEditor.Scripts = new string[] {"ixraro.js", "bim.js"};
@@ -279,7 +279,7 @@ namespace Ixraro
 
 			// Title and Description are inserted as HTML without escaping, so markup in them is
 			// rendered.
-			TextEditor.DocumentText = DocumentStart + Item.Title + Date + Item.Description + DocumentEnd;
+			TextEditor.DocumentText = DocumentStart + Item.Title + DocumentMiddle + Item.Description + DocumentEnd;
 			TextEditor.EnableEditableRegion("IxraroTitleEdit");
 			TextEditor.EnableEditableRegion("IxraroTextEdit");
 		}
@@ -297,21 +297,21 @@ namespace Ixraro
 			SaveItem();
 			if (Item.Changed)
 			{
-				Parent.WaitOn();
+				MainForm.WaitOn();
 				// Captured before PublishUpdate, which can fill in the Id through the ref
 				// parameter.
 				bool FirstPublish = Item.Id == "";
 
 				// Publish and update with id and link
-				if (Parent.BloxService.PublishUpdate(Blog, ref Item, !AsDraft, false))
+				if (MainForm.BloxService.PublishUpdate(Blog, ref Item, !AsDraft, false))
 				{
 					// Reloads with saving skipped so the published values and new link are shown;
 					// only a first publish moves the tree node.
-					SetItem(Blog, Item, Parent, ItemTreeNode, true);
+					SetItem(Blog, Item, MainForm, ItemTreeNode, true);
 					SetItemUnchanged();
-					if (FirstPublish) Parent.MovePublishedNode(Item, ItemTreeNode);
+					if (FirstPublish) MainForm.MovePublishedNode(Item, ItemTreeNode);
 				}
-				Parent.WaitOff();			
+				MainForm.WaitOff();			
 			}
 		}
 
@@ -391,7 +391,7 @@ namespace Ixraro
 					Item.Title = NewTitle;
 					Item.Description = NewBody;
 					Item.Changed = true;	
-					Parent.BloxService.InsertUpdatePost(Blog, ref Item); // Save to local DB
+					MainForm.BloxService.InsertUpdatePost(Blog, ref Item); // Save to local DB
 					SetItemChanged();
 				}
 
@@ -411,16 +411,16 @@ namespace Ixraro
 				DialogResult DR = MessageBox.Show(Ixraro.Properties.Resources.msgOverwriteWarning, Ixraro.Properties.Resources.msgCaution, MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2);
 				if (DR == DialogResult.Yes) 
 				{
-					Parent.WaitOn();
+					MainForm.WaitOn();
 					ViewTab.SelectedIndex = 0;
 					// The downloaded post replaces Item, discarding local edits, and is stored
 					// locally. The reload skips saving so the old editor content is not saved back
 					// over it.
-					Parent.BloxService.GetPost(Blog, ref Item); // Download from the web
-                    Parent.BloxService.InsertUpdatePost(Blog, ref Item); // Save to local DB
-					SetItem(Blog, Item, Parent, ItemTreeNode, true);
+					MainForm.BloxService.GetPost(Blog, ref Item); // Download from the web
+                    MainForm.BloxService.InsertUpdatePost(Blog, ref Item); // Save to local DB
+					SetItem(Blog, Item, MainForm, ItemTreeNode, true);
 					SetItemUnchanged();
-					Parent.WaitOff();
+					MainForm.WaitOff();
 				}
 			} 
 			else MessageBox.Show(Ixraro.Properties.Resources.msgInternetConnectionNeeded, Ixraro.Properties.Resources.msgCaution, MessageBoxButtons.OK, MessageBoxIcon.Error);

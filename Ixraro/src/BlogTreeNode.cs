@@ -17,10 +17,10 @@ namespace Ixraro
 
         public BlogInfo Blog;
 
-        public BlogTreeNode(IxraroMainForm parentForm, BlogInfo item)
-            : base(parentForm, item.ToString())
+        public BlogTreeNode(IxraroMainForm parentForm, BlogInfo blog)
+            : base(parentForm, blog.ToString())
         {
-            Blog = item;
+            Blog = blog;
             ImageIndex = 1;
             SelectedImageIndex = 1;
         }

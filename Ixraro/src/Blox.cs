@@ -569,35 +569,35 @@ namespace Ixraro
         {
             byte[] Image = File.ReadAllBytes(ImageUrl);
 
-            BloxMediaObject BloxBloxMediaObject = new BloxMediaObject();
+            BloxMediaObject MediaObject = new BloxMediaObject();
 
-            BloxBloxMediaObject.bits = Image;
-            BloxBloxMediaObject.name = Path.GetFileName(ImageUrl);
+            MediaObject.bits = Image;
+            MediaObject.name = Path.GetFileName(ImageUrl);
 
-            string ImageGuid = Path.GetExtension(ImageUrl).ToLower();
+            string ImageExtension = Path.GetExtension(ImageUrl).ToLower();
 
-            switch (Path.GetExtension(ImageGuid))
+            switch (Path.GetExtension(ImageExtension))
             {
                 case ".jpg":
-                case ".jpeg": BloxBloxMediaObject.type = "image/jpeg"; break;
+                case ".jpeg": MediaObject.type = "image/jpeg"; break;
 
-                case ".gif": BloxBloxMediaObject.type = "image/gif"; break;
+                case ".gif": MediaObject.type = "image/gif"; break;
 
-                case ".png": BloxBloxMediaObject.type = "image/png"; break;
+                case ".png": MediaObject.type = "image/png"; break;
 
-                default: BloxBloxMediaObject.type = "image/jpeg"; break;
+                default: MediaObject.type = "image/jpeg"; break;
             }
 
             try
             {
                 BloxMediaObjectUrl URL = BloxInterface.NewMediaObject(
-                    currentBlog.Id, currentBlog.User, currentBlog.Password, BloxBloxMediaObject);
+                    currentBlog.Id, currentBlog.User, currentBlog.Password, MediaObject);
 
                 return URL.url;
             }
             catch (Exception)
             {
-                string URLOff = currentBlog.Url + "/resource/" + BloxBloxMediaObject.name;
+                string URLOff = currentBlog.Url + "/resource/" + MediaObject.name;
                 return URLOff;
             }
         }

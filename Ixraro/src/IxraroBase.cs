@@ -586,7 +586,7 @@ namespace Ixraro
         {
             System.IO.File.Delete(BasePath);
             FbConnection.CreateDatabase( Sb.ConnectionString );
-            FbConnection conue = new FbConnection( Sb.ConnectionString );
+            FbConnection conn = new FbConnection( Sb.ConnectionString );
             try
             {
                 // The script is located next to the assembly's first module, not in the current
@@ -596,7 +596,7 @@ namespace Ixraro
                 // Parse splits the script into single statements in Results, which are queued in
                 // order and run as one batch by Execute.
                 script.Parse();
-                FbBatchExecution fbexec = new FbBatchExecution( conue );
+                FbBatchExecution fbexec = new FbBatchExecution( conn );
                 foreach ( FbStatement t in script.Results )
                    fbexec.Statements.Add( t );
                 fbexec.Execute( true );
@@ -607,8 +607,8 @@ namespace Ixraro
             }
             finally
             {
-                conue.Close();
-                conue.Dispose();
+                conn.Close();
+                conn.Dispose();
             }
         }
     }
