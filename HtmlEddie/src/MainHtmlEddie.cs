@@ -248,7 +248,7 @@ namespace HtmlEddie
                     if (Elem.tagName.ToLower() == "li")
                     {
                         IHTMLElement NewElemParent =
-                            (IHTMLElement)Doc.createElement(BlockTag);
+                            Doc.createElement(BlockTag);
                         IHTMLDOMNode
                             NodeNewElem = (IHTMLDOMNode)NewElemParent,
                             NodeElemParent = (IHTMLDOMNode)Elem.parentElement,
@@ -264,7 +264,7 @@ namespace HtmlEddie
                             NodeElemNext = NodeTmp;
                         }
 
-                        IHTMLElement Elem2 = (IHTMLElement)Doc.createElement("SPAN");
+                        IHTMLElement Elem2 = Doc.createElement("SPAN");
                         string ContainerHtml = Elem.innerHTML;
                         NodeElemParent.replaceChild((IHTMLDOMNode)Elem2, (IHTMLDOMNode)Elem);
                         Elem2.innerHTML = ContainerHtml;
@@ -519,7 +519,7 @@ namespace HtmlEddie
                 }
                 catch (Exception e)
                 {
-                    MessageBox.Show("Błąd przy ładowaniu pliku CSS\n" + e.Message + "\nUrl: " + CSSUrl.ToString()
+                    MessageBox.Show("Błąd przy ładowaniu pliku CSS\n" + e.Message + "\nUrl: " + CSSUrl
                         , "Błąd!", MessageBoxButtons.OK, MessageBoxIcon.Stop);
                 }
             }
@@ -534,8 +534,7 @@ namespace HtmlEddie
                 IHTMLSelectionObject Selection = Doc.selection;
                 IHTMLControlRange Range = (IHTMLControlRange)Selection.createRange();
                 IHTMLElement Element = Range.item(0);
-                IHTMLImgElement ImageElement = (IHTMLImgElement)(Element);
-                return ImageElement;
+                return (IHTMLImgElement)Element;
             }
             catch (InvalidCastException)
             {
@@ -558,9 +557,7 @@ namespace HtmlEddie
                 {
                     if (Element.tagName == "a" || Element.tagName == "A")
                     {
-                        IHTMLAnchorElement LinkElement =
-                            (IHTMLAnchorElement)(Element);
-                        return LinkElement;
+                        return (IHTMLAnchorElement)Element;
                     }
 
                     Element = Element.parentElement;

@@ -157,9 +157,7 @@ namespace Ixraro
         {
             try
             {
-                BloxCategory[] cats;
-                cats=BloxInterface.GetCategories(b.Id, b.User, b.Password);
-                return cats;
+                return BloxInterface.GetCategories(b.Id, b.User, b.Password);
             }
             catch (Exception)
             {
@@ -597,8 +595,7 @@ namespace Ixraro
             }
             catch (Exception)
             {
-                string URLOff = currentBlog.Url + "/resource/" + MediaObject.name;
-                return URLOff;
+                return currentBlog.Url + "/resource/" + MediaObject.name;
             }
         }
         private string ProcessPhoto(BlogInfo currentBlog, string PhotoFile, int Width, int Height)
@@ -811,7 +808,7 @@ namespace Ixraro
                         tocObj.name = Path.GetFileName(tocFile);
                         tocObj.type = "text/html";
 
-                        BloxMediaObjectUrl tocObjX = BloxInterface.NewMediaObject(currentBlog.Id,
+                        BloxInterface.NewMediaObject(currentBlog.Id,
                             currentBlog.User, currentBlog.Password, tocObj);
 
                     }
@@ -823,7 +820,7 @@ namespace Ixraro
                         rssObj.name = Path.GetFileName(rssFile);
                         rssObj.type = "text/xml";
 
-                        BloxMediaObjectUrl rssObjX = BloxInterface.NewMediaObject(currentBlog.Id,
+                        BloxInterface.NewMediaObject(currentBlog.Id,
                             currentBlog.User, currentBlog.Password, rssObj);
                     }
                 }

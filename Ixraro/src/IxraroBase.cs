@@ -517,8 +517,7 @@ namespace Ixraro
                     var res2 = comm.ExecuteScalar();
                     // The scalar is converted through its text form, so it parses the same
                     // whatever numeric type the provider returns.
-                    int id = int.Parse( res2.ToString() );
-                    P.Uid = id;
+                    P.Uid = int.Parse( res2.ToString() );
                 }
                 else
                 {

@@ -64,7 +64,7 @@ namespace Ixraro
             // starts nothing, so the next one is taken
             while (PendingDownloads.Count < 5 && WaitingDownloads.Count > 0)
             {
-                WebFileDefinition File = (WebFileDefinition)WaitingDownloads.Dequeue();
+                WebFileDefinition File = WaitingDownloads.Dequeue();
                 DownloadFile(File.Url, File.LocalPath, File.ForceRefresh);
             }
         }
